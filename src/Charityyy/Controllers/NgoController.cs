@@ -173,19 +173,19 @@ namespace Charityyy.Controllers
         {
             try
             {
-                var customPath = HttpContext.Current.Server.MapPath("~/EventImages/"+ eventName);
+                var customPath = System.Web.HttpContext.Current.Server.MapPath("~/EventImages/"+ eventName);
                 if (!Directory.Exists(customPath))
                 {
                     //If Directory (Folder) does not exists. Create it.
                     Directory.CreateDirectory(customPath);
 
 
-                    var path = Path.Combine(HttpContext.Current.Server.MapPath("~/EventImages/" + eventName), Path.GetFileName(file.FileName));
+                    var path = Path.Combine(System.Web.HttpContext.Current.Server.MapPath("~/EventImages/" + eventName), Path.GetFileName(file.FileName));
                     file.SaveAs(path);
                 }
                 else
                 {
-                    var path = Path.Combine(HttpContext.Current.Server.MapPath("~/EventImages/" + eventName), Path.GetFileName(file.FileName));
+                    var path = Path.Combine(System.Web.HttpContext.Current.Server.MapPath("~/EventImages/" + eventName), Path.GetFileName(file.FileName));
                     file.SaveAs(path);
                 }
             }catch(Exception E)
