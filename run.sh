@@ -17,7 +17,7 @@ start() {
     fastcgi-mono-server4 /applications=/:$PWD/src/CharityServices /socket=tcp:127.0.0.1:9002 > $R/api.log 2>&1 &
     echo $! > $R/api.pid
     nginx -p $R/ -c $PWD/nginx.conf || exit 1
-    for i in $(seq 120); do curl -skf -o /dev/null https://localhost:44304/ && break; sleep 1; done
+    for i in $(seq 120); do curl -skf -o /dev/null https://localhost:44304/Home/Index && break; sleep 1; done
     echo "Charityyy: https://localhost:44304/  CharityServices: http://localhost:44305/api/Default  mail: $R/mail.log"
 }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -16,7 +17,10 @@ public class Site
         http = new HttpClient(handler) { BaseAddress = new System.Uri(address) };
     }
 
-    public string Get(string url) => http.GetStringAsync(url).Result;
+    // The address the last request ended on, after redirects, and the page it answered.
+    public string Url, Page;
+
+    public string Get(string url) => Read(http.GetAsync(url).Result);
 
     public string Post(string url, params string[] fields)
     {
@@ -27,8 +31,42 @@ public class Site
 
     public string Send(string url, HttpContent content)
     {
-        var response = http.PostAsync(url, content).Result;
-        return response.Content.ReadAsStringAsync().Result;
+        return Read(http.PostAsync(url, content).Result);
+    }
+
+    string Read(HttpResponseMessage response)
+    {
+        Url = response.RequestMessage.RequestUri.PathAndQuery;
+        return Page = response.Content.ReadAsStringAsync().Result;
+    }
+
+    public static string Unique() => System.DateTime.Now.Ticks.ToString();
+
+    // An admin added as the README says, signed in.
+    public static Site Admin()
+    {
+        string name = "admin" + Unique();
+        Sql("INSERT INTO Admin VALUES ('" + name + "', 'secret')");
+        var admin = new Site();
+        admin.Post("/Home/login_register", "email", name, "password", "secret");
+        return admin;
+    }
+
+    public Site RegisterNgo(string email)
+    {
+        Post("/Home/form_register_NGO", "name", "Helpers", "desig", "Head", "contactperson", "Ann", "address", "Lahore",
+            "email", email, "mobile", "300", "tel", "42", "pass", "p1", "confirmpass", "p1");
+        return this;
+    }
+
+    // Registers a volunteer at a location and returns its id.
+    public string RegisterVolunteer(string email, string interest = "Health", string latitude = "31.52", string longitude = "74.35")
+    {
+        Post("/Home/form_register_Volun", "first_name", "Vee", "last_name", "Ola", "dob", "2000-01-01", "gender", "Female", "cnic", "123",
+            "email", email, "interests", interest, "telephone", "1", "mobile", "2", "address", "Here", "password", "v1", "confirmpass", "v1");
+        string id = Url.Split('=').Last();
+        Post("/Volunteer/selectLocation", "volunteerID", id, "locationLat", latitude, "locationLong", longitude);
+        return id;
     }
 
     // What sqlite3 prints for a statement on the site's database.
@@ -40,6 +78,7 @@ public class Site
         return output.Trim();
     }
 
-    // Every mail the local SMTP server received.
-    public static string Mail() => File.ReadAllText(Path.Combine(Root, "run/mail.log"));
+    // The last mail the local SMTP server received for an address.
+    public static string MailTo(string email) =>
+        File.ReadAllText(Path.Combine(Root, "run/mail.log")).Split("MESSAGE FOLLOWS").Last(m => m.Contains("To: " + email));
 }

@@ -1,1 +1,9 @@
--- schema
+CREATE TABLE Event_Creation (event_id INTEGER PRIMARY KEY, ngo_email nvarchar, location_lat float, location_long float, description nvarchar, title nvarchar, address nvarchar, start_time nvarchar, start_date datetime, event_type nvarchar, duration int, status nvarchar, event_image nvarchar, people_required int, people_joined int, people_remaining int, event_status nvarchar);
+CREATE TABLE NonProfitOrganization (ngo_name nvarchar, contact_person nvarchar, designation nvarchar, address nvarchar, email nvarchar NOT NULL PRIMARY KEY, mobile_number int, telephone_number int, password nvarchar, last_signin nvarchar, account_status nvarchar);
+CREATE TABLE sysdiagrams (name nvarchar NOT NULL, principal_id int NOT NULL, diagram_id INTEGER PRIMARY KEY, version int, definition varbinary);
+CREATE TABLE volunteer (f_name nvarchar, l_name nvarchar, gender nvarchar, dob nvarchar, cnic_no nvarchar, email nvarchar, mobile int NOT NULL, tel int NOT NULL, interests nvarchar, address nvarchar, password nvarchar, id INTEGER PRIMARY KEY, desig_contct nvarchar, contct_p nvarchar, last_signin nvarchar, account_status nvarchar, volunteer_lat float, volunteer_long float, redeem_points int);
+CREATE TABLE Admin (username nvarchar NOT NULL PRIMARY KEY, password nvarchar);
+CREATE TABLE Event_Remarks (event_id int NOT NULL PRIMARY KEY, remarks nvarchar);
+CREATE TABLE join_event_log (join_event_log_id INTEGER PRIMARY KEY, volunteer_id int, ngo_email nvarchar, event_id int, volunteer_remarks nvarchar, ngo_remarks nvarchar, volunteer_rating int, ngo_rating int);
+CREATE TABLE Event_Invites (volunteer_id int, event_id int, id INTEGER PRIMARY KEY, invite_Status nvarchar);
+CREATE TABLE Notification (notificationID INTEGER PRIMARY KEY, ngo_email nvarchar, volunteedID int, notificationStatus nvarchar, notificationMessage nvarchar, eventID int);

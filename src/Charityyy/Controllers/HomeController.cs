@@ -199,7 +199,7 @@ namespace Charityyy.Controllers
                     try
                     {
                         db.SaveChanges();
-                        return RedirectToAction("selectLocation", "Volunteer", new { id = account.id });
+                        return RedirectToAction("selectLocation", "Volunteer", new { volunteerID = account.id });
                     }
 
                     catch (System.Data.Entity.Validation.DbEntityValidationException e)
