@@ -40,7 +40,8 @@ public class Site
         return Page = response.Content.ReadAsStringAsync().Result;
     }
 
-    public static string Unique() => System.DateTime.Now.Ticks.ToString();
+    static long unique = System.DateTime.Now.Ticks;
+    public static string Unique() => System.Threading.Interlocked.Increment(ref unique).ToString();
 
     // An admin added as the README says, signed in.
     public static Site Admin()
@@ -57,6 +58,28 @@ public class Site
         Post("/Home/form_register_NGO", "name", "Helpers", "desig", "Head", "contactperson", "Ann", "address", "Lahore",
             "email", email, "mobile", "300", "tel", "42", "pass", "p1", "confirmpass", "p1");
         return this;
+    }
+
+    // A new NGO, activated by the admin and signed in.
+    public static Site ActiveNgo(Site admin, string email)
+    {
+        var ngo = new Site().RegisterNgo(email);
+        admin.Get("/Admin/enableNgoAccount?ngoEmail=" + email);
+        ngo.Post("/Home/login_register", "email", email, "password", "p1");
+        return ngo;
+    }
+
+    // Posts the event form of Ngo/CreateNewEvent or Ngo/EditEvent, with an image; fields replace the defaults.
+    public string SendEvent(string url, params string[] fields)
+    {
+        var values = new Dictionary<string, string> { ["event_title"] = "Tree Day", ["event_desc"] = "Plant trees", ["event_address"] = "Park",
+            ["location_lat"] = "31.52", ["location_long"] = "74.35", ["event_date"] = "2027-01-05", ["event_time"] = "10:30",
+            ["event_duration"] = "3", ["event_type"] = "Health", ["people_required"] = "5" };
+        for (int i = 0; i < fields.Length; i += 2) values[fields[i]] = fields[i + 1];
+        var form = new MultipartFormDataContent();
+        foreach (var field in values) form.Add(new StringContent(field.Value), field.Key);
+        form.Add(new ByteArrayContent(new byte[] { 1, 2, 3 }), "event_image", "pic.png");
+        return Send(url, form);
     }
 
     // Registers a volunteer at a location and returns its id.
