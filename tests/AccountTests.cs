@@ -17,6 +17,7 @@ public class AccountTests
         admin.Get("/Admin/enableVolunteerAccount?volunteerEmail=" + email);
         volunteer.Post("/Home/login_register", "email", email, "password", "v1");
         Assert.Equal("/Volunteer/volunteerProfile", volunteer.Url);
+        Assert.Contains("Vee", volunteer.Get("/Volunteer/editPRofile"));
         Assert.Contains("Invalid username or password", volunteer.Post("/Home/login_register", "email", email, "password", "wrong"));
         volunteer.Get("/Home/Logout");
         Assert.DoesNotContain("Vee", volunteer.Get("/Volunteer/editPRofile"));

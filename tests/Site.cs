@@ -95,7 +95,7 @@ public class Site
     // What sqlite3 prints for a statement on the site's database.
     public static string Sql(string sql)
     {
-        var p = Process.Start(new ProcessStartInfo("sqlite3", Path.Combine(Root, "src/Charityyy/App_Data/charity.db") + " \"" + sql + "\"") { RedirectStandardOutput = true });
+        var p = Process.Start(new ProcessStartInfo("sqlite3", "-cmd \".timeout 10000\" " + Path.Combine(Root, "src/Charityyy/App_Data/charity.db") + " \"" + sql + "\"") { RedirectStandardOutput = true });
         string output = p.StandardOutput.ReadToEnd();
         p.WaitForExit();
         return output.Trim();
