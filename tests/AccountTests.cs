@@ -2,15 +2,13 @@ using Xunit;
 
 public class AccountTests
 {
-    static string NewEmail() => "u" + Site.Unique() + "@x.org";
-
     [Fact]
     public void J2_sign_in_refuses_pending_banned_and_wrong_password_and_signs_out()
     {
         var admin = Site.Admin();
         Assert.Equal("/Admin/adminProfile", admin.Url);
 
-        string email = NewEmail();
+        string email = Site.NewEmail();
         var volunteer = new Site();
         volunteer.RegisterVolunteer(email);
         Assert.Contains("Account not verified yet", volunteer.Post("/Home/login_register", "email", email, "password", "v1"));
@@ -28,19 +26,19 @@ public class AccountTests
     [Fact]
     public void J3_NGO_registers_as_pending_once_with_matching_passwords()
     {
-        string email = NewEmail();
+        string email = Site.NewEmail();
         var ngo = new Site();
         Assert.Contains("Account Created", ngo.RegisterNgo(email).Page);
         Assert.Equal("pending", Site.Sql("SELECT account_status FROM NonProfitOrganization WHERE email = '" + email + "'"));
         Assert.Contains("Email already exists", ngo.RegisterNgo(email).Page);
-        Assert.Contains("Not Created", ngo.Post("/Home/form_register_NGO", "email", NewEmail(), "mobile", "1", "tel", "1", "pass", "a", "confirmpass", "b"));
+        Assert.Contains("Not Created", ngo.Post("/Home/form_register_NGO", "email", Site.NewEmail(), "mobile", "1", "tel", "1", "pass", "a", "confirmpass", "b"));
     }
 
     [Fact]
     public void J4_volunteer_registers_and_picks_a_location()
     {
         var site = new Site();
-        string id = site.RegisterVolunteer(NewEmail(), latitude: "31.5", longitude: "74.25");
+        string id = site.RegisterVolunteer(Site.NewEmail(), latitude: "31.5", longitude: "74.25");
         Assert.Equal("/Home/form_register_Volun", site.Url);
         Assert.Contains("Account Created", site.Page);
         Assert.Equal("31.5|74.25|pending", Site.Sql("SELECT volunteer_lat, volunteer_long, account_status FROM volunteer WHERE id = " + id));
@@ -49,17 +47,17 @@ public class AccountTests
     [Fact]
     public void J5_forgotten_password_is_mailed_to_known_addresses_only()
     {
-        string email = NewEmail();
+        string email = Site.NewEmail();
         var site = new Site().RegisterNgo(email);
         Assert.Contains("Email sent", site.Post("/Home/forgotPassword", "email", email));
         Assert.Contains("Your password is p1", Site.MailTo(email));
-        Assert.Contains("No User recorded with this email", site.Post("/Home/forgotPassword", "email", NewEmail()));
+        Assert.Contains("No User recorded with this email", site.Post("/Home/forgotPassword", "email", Site.NewEmail()));
     }
 
     [Fact]
     public void J8_admin_activates_bans_and_opens_an_NGO()
     {
-        string email = NewEmail();
+        string email = Site.NewEmail();
         var ngo = new Site().RegisterNgo(email);
         var admin = Site.Admin();
         Assert.Contains("enableNgoAccount?ngoEmail=" + email.Replace("@", "%40"), admin.Get("/Admin/seeAllNgo"));
@@ -76,7 +74,7 @@ public class AccountTests
     [Fact]
     public void J9_J10_admin_activates_opens_and_warns_a_volunteer()
     {
-        string email = NewEmail();
+        string email = Site.NewEmail();
         string id = new Site().RegisterVolunteer(email);
         var admin = Site.Admin();
         Assert.Contains("seeEventsByVolunteer?volunteerId=" + id, admin.Get("/Admin/seeAllVolunteers"));

@@ -3,15 +3,14 @@ using Xunit;
 
 public class EventTests
 {
-    static string NewEmail() => "u" + Site.Unique() + "@x.org";
-
     [Fact]
     public void J14_J15_NGO_sees_its_profile_and_creates_an_event_with_an_image()
     {
-        var ngo = Site.ActiveNgo(Site.Admin(), NewEmail());
+        var ngo = Site.ActiveNgo(Site.Admin(), Site.NewEmail());
         Assert.Contains("Create an event", ngo.Get("/Ngo/ngoprofile"));
         string title = "Event " + Site.Unique();
-        Assert.Contains("Event Created", ngo.SendEvent("/Ngo/CreateNewEvent", "event_title", title));
+        ngo.CreateEvent("event_title", title);
+        Assert.Contains("Event Created", ngo.Page);
         Assert.StartsWith("/Ngo/seeVoluteerSuggestions", ngo.Url);
         Assert.Equal("unpublished|started|5|0", Site.Sql("SELECT status, event_status, people_remaining, people_joined FROM Event_Creation WHERE title = '" + title + "'"));
         Assert.True(File.Exists(Path.Combine(Site.Root, "src/Charityyy/EventImages", title, "pic.png")));
@@ -21,21 +20,20 @@ public class EventTests
     public void J16_suggestions_keep_activated_volunteers_of_the_type_within_10_km_not_yet_invited()
     {
         var admin = Site.Admin();
-        var ngo = Site.ActiveNgo(admin, NewEmail());
-        string near = NewEmail(), far = NewEmail(), otherType = NewEmail(), pending = NewEmail();
+        var ngo = Site.ActiveNgo(admin, Site.NewEmail());
+        string near = Site.NewEmail(), far = Site.NewEmail(), otherType = Site.NewEmail(), pending = Site.NewEmail();
         string nearId = new Site().RegisterVolunteer(near, "Relief", "40.05", "-3.0");
         string farId = new Site().RegisterVolunteer(far, "Relief", "40.45", "-3.0");
         string otherId = new Site().RegisterVolunteer(otherType, "Education", "40.0", "-3.0");
         string pendingId = new Site().RegisterVolunteer(pending, "Relief", "40.0", "-3.0");
         foreach (var email in new[] { near, far, otherType })
             admin.Get("/Admin/enableVolunteerAccount?volunteerEmail=" + email);
-        ngo.SendEvent("/Ngo/CreateNewEvent", "event_type", "Relief", "location_lat", "40.0", "location_long", "-3.0");
-        string suggestions = ngo.Url, page = ngo.Page;
+        string eventId = ngo.CreateEvent("event_type", "Relief", "location_lat", "40.0", "location_long", "-3.0");
+        string page = ngo.Page;
         Assert.Contains("volunteerID=" + nearId + "&", page);
         foreach (var id in new[] { farId, otherId, pendingId })
             Assert.DoesNotContain("volunteerID=" + id + "&", page);
 
-        string eventId = suggestions.Split('=')[^1];
         string invite = "/Ngo/sendInvite?volunteerEmail=" + near + "&eventID=" + eventId + "&volunteerID=" + nearId + "&ngoEmail=x%40y.org";
         Assert.Contains("Invitation Sent", ngo.Get(invite));
         Assert.DoesNotContain("volunteerID=" + nearId + "&", ngo.Page);
@@ -47,9 +45,8 @@ public class EventTests
     [Fact]
     public void J17_J18_NGO_lists_opens_edits_and_deletes_its_event()
     {
-        var ngo = Site.ActiveNgo(Site.Admin(), NewEmail());
-        ngo.SendEvent("/Ngo/CreateNewEvent");
-        string eventId = ngo.Url.Split('=')[^1];
+        var ngo = Site.ActiveNgo(Site.Admin(), Site.NewEmail());
+        string eventId = ngo.CreateEvent();
         Assert.Contains("EditEvent?eventID=" + eventId, ngo.Get("/Ngo/ViewPastProjects"));
         Assert.Contains("Plant trees", ngo.Get("/Ngo/page_running_projects_details?eventID=" + eventId));
         Assert.Contains("Updated Successfully", ngo.SendEvent("/Ngo/EditEvent", "eventID", eventId, "event_desc", "Plant more", "event_status", "ended"));
@@ -62,10 +59,9 @@ public class EventTests
     public void J6_J7_admin_approves_an_event_with_remarks_and_lists_all_events()
     {
         var admin = Site.Admin();
-        string email = NewEmail(), title = "Event " + Site.Unique();
+        string email = Site.NewEmail(), title = "Event " + Site.Unique();
         var ngo = Site.ActiveNgo(admin, email);
-        ngo.SendEvent("/Ngo/CreateNewEvent", "event_title", title);
-        string eventId = ngo.Url.Split('=')[^1];
+        string eventId = ngo.CreateEvent("event_title", title);
         Assert.Contains("EditEvent?eventID=" + eventId, admin.Get("/Admin/adminProfile"));
         Assert.Contains(title, admin.Get("/Admin/EditEvent?eventID=" + eventId));
         admin.Post("/Admin/EditEvent", "eventID", eventId, "event_status", "approve", "remarks", "Looks good");

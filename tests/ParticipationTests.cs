@@ -2,13 +2,10 @@ using Xunit;
 
 public class ParticipationTests
 {
-    static string NewEmail() => "u" + Site.Unique() + "@x.org";
-
     // An event of the NGO's, reviewed by the admin with the status given; returns its id.
     static string Event(Site admin, Site ngo, string status, string title = "Tree Day")
     {
-        ngo.SendEvent("/Ngo/CreateNewEvent", "event_title", title, "event_type", "Environment", "location_lat", "-20.0", "location_long", "47.0");
-        string eventId = ngo.Url.Split('=')[^1];
+        string eventId = ngo.CreateEvent("event_title", title, "event_type", "Environment", "location_lat", "-20.0", "location_long", "47.0");
         admin.Post("/Admin/EditEvent", "eventID", eventId, "event_status", status);
         return eventId;
     }
@@ -25,11 +22,10 @@ public class ParticipationTests
     public void J11_J12_J17_J19_volunteer_joins_an_approved_event_once_and_the_NGO_sees_it()
     {
         var admin = Site.Admin();
-        var ngo = Site.ActiveNgo(admin, NewEmail());
+        var ngo = Site.ActiveNgo(admin, Site.NewEmail());
         string approved = Event(admin, ngo, "approve"), rejected = Event(admin, ngo, "reject");
-        ngo.SendEvent("/Ngo/CreateNewEvent");
-        string unpublished = ngo.Url.Split('=')[^1];
-        string email = NewEmail(), id = Volunteer(admin, email);
+        string unpublished = ngo.CreateEvent();
+        string email = Site.NewEmail(), id = Volunteer(admin, email);
         var volunteer = new Site();
         volunteer.Post("/Home/login_register", "email", email, "password", "v1");
         Assert.Contains(email, volunteer.Get("/Volunteer/editPRofile"));
@@ -53,10 +49,10 @@ public class ParticipationTests
     public void J13_invitations_are_opened_after_sign_in_accepted_or_rejected_with_a_notification()
     {
         var admin = Site.Admin();
-        string ngoEmail = NewEmail();
+        string ngoEmail = Site.NewEmail();
         var ngo = Site.ActiveNgo(admin, ngoEmail);
         string first = Event(admin, ngo, "approve", "First"), second = Event(admin, ngo, "approve", "Second");
-        string email = NewEmail(), id = Volunteer(admin, email);
+        string email = Site.NewEmail(), id = Volunteer(admin, email);
         foreach (var eventId in new[] { first, second })
             ngo.Get("/Ngo/sendInvite?volunteerEmail=" + email + "&eventID=" + eventId + "&volunteerID=" + id + "&ngoEmail=" + ngoEmail);
         string link = System.Text.RegularExpressions.Regex.Match(Site.MailTo(email), "/Volunteer/viewInvite[^']*").Value;

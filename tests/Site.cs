@@ -42,6 +42,7 @@ public class Site
 
     static long unique = System.DateTime.Now.Ticks;
     public static string Unique() => System.Threading.Interlocked.Increment(ref unique).ToString();
+    public static string NewEmail() => "u" + Unique() + "@x.org";
 
     // An admin added as the README says, signed in.
     public static Site Admin()
@@ -80,6 +81,13 @@ public class Site
         foreach (var field in values) form.Add(new StringContent(field.Value), field.Key);
         form.Add(new ByteArrayContent(new byte[] { 1, 2, 3 }), "event_image", "pic.png");
         return Send(url, form);
+    }
+
+    // Creates an event through Ngo/CreateNewEvent and returns its id, read from the suggestions it lands on.
+    public string CreateEvent(params string[] fields)
+    {
+        SendEvent("/Ngo/CreateNewEvent", fields);
+        return Url.Split('=').Last();
     }
 
     // Registers a volunteer at a location and returns its id.
