@@ -19,6 +19,8 @@ public class AccountTests
         Assert.Contains("Invalid username or password", volunteer.Post("/Home/login_register", "email", email, "password", "wrong"));
         volunteer.Get("/Home/Logout");
         Assert.DoesNotContain("Vee", volunteer.Get("/Volunteer/editPRofile"));
+        volunteer.Get("/Volunteer/volunteerProfile");
+        Assert.Equal("/Home/login_register", volunteer.Url);
         admin.Get("/Admin/banVolunteerccount?volunteerEmail=" + email);
         Assert.Contains("Account banned", volunteer.Post("/Home/login_register", "email", email, "password", "v1"));
     }

@@ -11,6 +11,15 @@ namespace Charityyy.Controllers
     public class AdminController : Controller
     {
         CharityEntities db = new CharityEntities();
+
+        protected override void OnActionExecuting(ActionExecutingContext filterContext)
+        {
+            if (Session["admin"] == null)
+            {
+                filterContext.Result = RedirectToAction("login_register", "Home");
+            }
+        }
+
         // GET: Admin
         public ActionResult adminProfile()
         {
@@ -156,6 +165,7 @@ namespace Charityyy.Controllers
             return RedirectToAction("seeAllVolunteers");
         }
 
+        [NonAction]
         public bool sendEmail(string email,string username,string status)
         {
             MailMessage msg = new MailMessage();

@@ -265,6 +265,7 @@ namespace Charityyy.Controllers
             return View();
         }
 
+        [NonAction]
         public void sendEmail(string email, string passwords)
         {
             try

@@ -16,6 +16,15 @@ namespace Charityyy.Controllers
     public class NgoController : Controller
     {
         CharityEntities db = new CharityEntities();
+
+        protected override void OnActionExecuting(ActionExecutingContext filterContext)
+        {
+            if (Session["ngo"] == null)
+            {
+                filterContext.Result = RedirectToAction("login_register", "Home");
+            }
+        }
+
         // GET: NGO
         public ActionResult ngoprofile()
         {
@@ -129,7 +138,8 @@ namespace Charityyy.Controllers
 
         public ActionResult DeleteEvent(int eventID) {
 
-            Event_Creation removeEvent = db.Event_Creation.Where(e => e.event_id == eventID).Single();
+            NonProfitOrganization ngo = Session["ngo"] as NonProfitOrganization;
+            Event_Creation removeEvent = db.Event_Creation.Where(e => e.event_id == eventID && e.ngo_email == ngo.email).Single();
 
             db.Event_Creation.Remove(removeEvent);
 
@@ -149,7 +159,8 @@ namespace Charityyy.Controllers
         [HttpPost]
         public ActionResult EditEvent(int eventID, string location_lat, string location_long, string event_desc, string event_title, string event_address, DateTime event_date, DateTime event_time, int event_duration, string event_type, HttpPostedFileBase event_image, int people_required, string event_status) {
 
-            Event_Creation toUpdate = db.Event_Creation.Where(e => e.event_id == eventID).Single();
+            NonProfitOrganization ngo = Session["ngo"] as NonProfitOrganization;
+            Event_Creation toUpdate = db.Event_Creation.Where(e => e.event_id == eventID && e.ngo_email == ngo.email).Single();
 
 
             toUpdate.location_lat = Convert.ToDouble(location_lat);

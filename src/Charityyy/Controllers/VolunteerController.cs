@@ -20,6 +20,7 @@ namespace Charityyy.Controllers
             }
 
             volunteer v = Session["volunteer"] as volunteer;
+            if (v == null) return RedirectToAction("login_register", "Home");
             List<join_event_log> joinedEvents = db.join_event_log.Where(e => e.volunteer_id == v.id && e.Event_Creation.event_status.Equals("started")).ToList();
             return View(joinedEvents);
         }
@@ -27,6 +28,7 @@ namespace Charityyy.Controllers
 
         public ActionResult editPRofile()
         {
+            if (Session["volunteer"] == null) return RedirectToAction("login_register", "Home");
             return View();
         }
 
@@ -48,6 +50,7 @@ namespace Charityyy.Controllers
         public ActionResult joinEvent(int eventID)
         {
             volunteer v = Session["volunteer"] as volunteer;
+            if (v == null) return RedirectToAction("login_register", "Home");
             if (db.join_event_log.Any(e => e.event_id == eventID && e.volunteer_id == v.id))
             {
                 TempData["msg"] = "Event Already Joined";
@@ -96,7 +99,7 @@ namespace Charityyy.Controllers
             if (db.Event_Invites.Where(e => e.event_id == eventID && e.volunteer_id == volunteerID).Any())
             {
                 Event_Invites einv = db.Event_Invites.Where(e => e.event_id == eventID && e.volunteer_id == volunteerID).Single();
-                if (Session["volunteer"] == null)
+                if ((Session["volunteer"] as volunteer)?.id != volunteerID)
                 {
                     Session["eventID"] = eventID;
                     Session["volunteerID"] = volunteerID;
@@ -161,6 +164,7 @@ namespace Charityyy.Controllers
 
         public ActionResult rejectInvitation(int eventID, int volunteerID, String ngoEmail)
         {
+            if ((Session["volunteer"] as volunteer)?.id != volunteerID) return RedirectToAction("viewInvite", new { eventID = eventID, volunteerID = volunteerID, ngoEmail = ngoEmail });
             Event_Invites ei = db.Event_Invites.Where(e => e.event_id == eventID && e.volunteer_id == volunteerID).Single();
             ei.invite_Status = "Rejected";
 
@@ -184,6 +188,7 @@ namespace Charityyy.Controllers
             join_event_log jel = new join_event_log();
 
             volunteer v = Session["volunteer"] as volunteer;
+            if (v?.id != volunteerID) return RedirectToAction("viewInvite", new { eventID = eventID, volunteerID = volunteerID, ngoEmail = ngoEmail });
             if (db.join_event_log.Any(e => e.event_id == eventID && e.volunteer_id == v.id) == true)
             {
                 TempData["msg"] = "Event Already Joined";
