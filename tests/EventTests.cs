@@ -20,7 +20,8 @@ public class EventTests
     public void J16_suggestions_keep_activated_volunteers_of_the_type_within_10_km_not_yet_invited()
     {
         var admin = Site.Admin();
-        var ngo = Site.ActiveNgo(admin, Site.NewEmail());
+        string ngoEmail = Site.NewEmail();
+        var ngo = Site.ActiveNgo(admin, ngoEmail);
         string near = Site.NewEmail(), far = Site.NewEmail(), otherType = Site.NewEmail(), pending = Site.NewEmail();
         string nearId = new Site().RegisterVolunteer(near, "Relief", "40.05", "-3.0");
         string farId = new Site().RegisterVolunteer(far, "Relief", "40.45", "-3.0");
@@ -40,6 +41,12 @@ public class EventTests
         Assert.Contains("/Volunteer/viewInvite?eventID=" + eventId + "&volunteerID=" + nearId, Site.MailTo(near));
         Assert.Equal("Sent", Site.Sql("SELECT invite_Status FROM Event_Invites WHERE volunteer_id = " + nearId));
         Assert.Contains("Invitation Already Sent", ngo.Get(invite));
+
+        var elsewhere = new Site("https://127.0.0.1:44304");
+        elsewhere.Post("/Home/login_register", "email", ngoEmail, "password", "p1");
+        string second = elsewhere.CreateEvent("event_type", "Relief", "location_lat", "40.0", "location_long", "-3.0");
+        elsewhere.Get(invite.Replace("eventID=" + eventId, "eventID=" + second));
+        Assert.Contains("https://127.0.0.1:44304/Volunteer/viewInvite?eventID=" + second + "&volunteerID=" + nearId, Site.MailTo(near));
     }
 
     [Fact]
@@ -51,6 +58,8 @@ public class EventTests
         Assert.Contains("Plant trees", ngo.Get("/Ngo/page_running_projects_details?eventID=" + eventId));
         Assert.Contains("Updated Successfully", ngo.SendEvent("/Ngo/EditEvent", "eventID", eventId, "event_desc", "Plant more", "event_status", "ended"));
         Assert.Equal("Plant more|ended", Site.Sql("SELECT description, event_status FROM Event_Creation WHERE event_id = " + eventId));
+        Assert.Contains("Updated Successfully", ngo.SendEvent("/Ngo/EditEvent", "eventID", eventId, "event_desc", "Plant most", "event_status", "ended", "event_image", ""));
+        Assert.Equal("Plant most|pic.png", Site.Sql("SELECT description, event_image FROM Event_Creation WHERE event_id = " + eventId));
         Assert.Contains("Event Deleted Successfully", ngo.Get("/Ngo/DeleteEvent?eventID=" + eventId));
         Assert.DoesNotContain("EditEvent?eventID=" + eventId, ngo.Get("/Ngo/ViewPastProjects"));
     }

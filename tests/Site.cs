@@ -70,7 +70,7 @@ public class Site
         return ngo;
     }
 
-    // Posts the event form of Ngo/CreateNewEvent or Ngo/EditEvent, with an image; fields replace the defaults.
+    // Posts the event form of Ngo/CreateNewEvent or Ngo/EditEvent, with an image unless event_image is among the fields; fields replace the defaults.
     public string SendEvent(string url, params string[] fields)
     {
         var values = new Dictionary<string, string> { ["event_title"] = "Tree Day", ["event_desc"] = "Plant trees", ["event_address"] = "Park",
@@ -78,8 +78,9 @@ public class Site
             ["event_duration"] = "3", ["event_type"] = "Health", ["people_required"] = "5" };
         for (int i = 0; i < fields.Length; i += 2) values[fields[i]] = fields[i + 1];
         var form = new MultipartFormDataContent();
+        bool image = !values.Remove("event_image");
         foreach (var field in values) form.Add(new StringContent(field.Value), field.Key);
-        form.Add(new ByteArrayContent(new byte[] { 1, 2, 3 }), "event_image", "pic.png");
+        if (image) form.Add(new ByteArrayContent(new byte[] { 1, 2, 3 }), "event_image", "pic.png");
         return Send(url, form);
     }
 

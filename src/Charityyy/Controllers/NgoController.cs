@@ -172,10 +172,10 @@ namespace Charityyy.Controllers
             toUpdate.start_time = event_time.ToString("HH:mm");
             toUpdate.duration = event_duration;
             toUpdate.event_type = event_type;
-            toUpdate.event_image = event_image.FileName;
+            toUpdate.event_image = event_image?.FileName ?? toUpdate.event_image;
             toUpdate.people_required = people_required;
             toUpdate.event_status =  event_status;
-            saveToServer(event_image, event_title);
+            if (event_image != null) saveToServer(event_image, event_title);
             db.SaveChanges();
             ViewBag.msg = "Updated Successfully";
             return View(toUpdate);
@@ -185,6 +185,7 @@ namespace Charityyy.Controllers
             try
             {
                 var customPath = System.Web.HttpContext.Current.Server.MapPath("~/EventImages/"+ eventName);
+                if (!Path.GetFullPath(customPath).StartsWith(System.Web.HttpContext.Current.Server.MapPath("~/EventImages") + Path.DirectorySeparatorChar)) return;
                 if (!Directory.Exists(customPath))
                 {
                     //If Directory (Folder) does not exists. Create it.
@@ -211,7 +212,7 @@ namespace Charityyy.Controllers
 
             string ngoemailFormatted = split[0]+ "%40"+ split[1];
 
-             string visitUrl = string.Format("https://localhost:44304/Volunteer/viewInvite?eventID={0}&volunteerID={1}&ngoEmail={2}", eventID, volunteerID, ngoemailFormatted);
+             string visitUrl = string.Format("{3}/Volunteer/viewInvite?eventID={0}&volunteerID={1}&ngoEmail={2}", eventID, volunteerID, ngoemailFormatted, Request.Url.GetLeftPart(UriPartial.Authority));
 
 
                 NonProfitOrganization ngo = (Session["ngo"] as NonProfitOrganization);
