@@ -57,7 +57,7 @@ public class Site
     public Site RegisterNgo(string email)
     {
         Post("/Home/form_register_NGO", "name", "Helpers", "desig", "Head", "contactperson", "Ann", "address", "Lahore",
-            "email", email, "mobile", "300", "tel", "42", "pass", "p1", "confirmpass", "p1");
+            "email", email, "mobile", "03001234567", "tel", "0421234567", "pass", "p1", "confirmpass", "p1");
         return this;
     }
 
@@ -95,7 +95,7 @@ public class Site
     public string RegisterVolunteer(string email, string interest = "Health", string latitude = "31.52", string longitude = "74.35")
     {
         Post("/Home/form_register_Volun", "first_name", "Vee", "last_name", "Ola", "dob", "2000-01-01", "gender", "Female", "cnic", "123",
-            "email", email, "interests", interest, "telephone", "1", "mobile", "2", "address", "Here", "password", "v1", "confirmpass", "v1");
+            "email", email, "interests", interest, "telephone", "0421234567", "mobile", "03001234567", "address", "Here", "password", "v1", "confirmpass", "v1");
         string id = Url.Split('=').Last();
         Post("/Volunteer/selectLocation", "volunteerID", id, "locationLat", latitude, "locationLong", longitude);
         return id;

@@ -104,7 +104,7 @@ namespace Charityyy.Controllers
             return View();
         }
         [HttpPost]
-        public ActionResult form_register_NGO(string name, string desig, string contactperson, string address, string email, int mobile, int tel, string pass, string confirmpass)
+        public ActionResult form_register_NGO(string name, string desig, string contactperson, string address, string email, long mobile, long tel, string pass, string confirmpass)
         {
             if (db.NonProfitOrganizations.Where(e => e.email == email).Any())
             {
@@ -168,7 +168,7 @@ namespace Charityyy.Controllers
             return View();
         }
         [HttpPost]
-        public ActionResult form_register_Volun(string first_name, string last_name, string dob, string gender, string cnic, string email, string interests, int telephone, int mobile, string address, string password, string confirmpass)
+        public ActionResult form_register_Volun(string first_name, string last_name, string dob, string gender, string cnic, string email, string interests, long telephone, long mobile, string address, string password, string confirmpass)
         {
             if (db.volunteers.Where(e => e.email == email).Any())
             {

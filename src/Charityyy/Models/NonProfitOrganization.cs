@@ -16,8 +16,8 @@ namespace Charityyy.Models
         public string designation { get; set; }
         public string address { get; set; }
         public string email { get; set; }
-        public Nullable<int> mobile_number { get; set; }
-        public Nullable<int> telephone_number { get; set; }
+        public Nullable<long> mobile_number { get; set; }
+        public Nullable<long> telephone_number { get; set; }
         public string password { get; set; }
         public string last_signin { get; set; }
         public string account_status { get; set; }

@@ -17,8 +17,8 @@ namespace Charityyy.Models
         public string dob { get; set; }
         public string cnic_no { get; set; }
         public string email { get; set; }
-        public int mobile { get; set; }
-        public int tel { get; set; }
+        public long mobile { get; set; }
+        public long tel { get; set; }
         public string interests { get; set; }
         public string address { get; set; }
         public string password { get; set; }
