@@ -3,7 +3,7 @@ using Xunit;
 public class AccountTests
 {
     [Fact]
-    public void J2_sign_in_refuses_pending_banned_and_wrong_password_and_signs_out()
+    public void sign_in_refuses_pending_banned_and_wrong_password_and_signs_out()
     {
         var admin = Site.Admin();
         Assert.Equal("/Admin/adminProfile", admin.Url);
@@ -26,7 +26,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J3_NGO_registers_as_pending_once_with_matching_passwords()
+    public void NGO_registers_as_pending_once_with_matching_passwords()
     {
         string email = Site.NewEmail();
         var ngo = new Site();
@@ -37,7 +37,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J4_volunteer_registers_and_picks_a_location()
+    public void volunteer_registers_and_picks_a_location()
     {
         var site = new Site();
         string id = site.RegisterVolunteer(Site.NewEmail(), latitude: "31.5", longitude: "74.25");
@@ -47,7 +47,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J5_forgotten_password_is_mailed_to_known_addresses_only()
+    public void forgotten_password_is_mailed_to_known_addresses_only()
     {
         string email = Site.NewEmail();
         var site = new Site().RegisterNgo(email);
@@ -57,7 +57,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J8_admin_activates_bans_and_opens_an_NGO()
+    public void admin_activates_bans_and_opens_an_NGO()
     {
         string email = Site.NewEmail();
         var ngo = new Site().RegisterNgo(email);
@@ -74,7 +74,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J9_J10_admin_activates_opens_and_warns_a_volunteer()
+    public void admin_activates_opens_and_warns_a_volunteer()
     {
         string email = Site.NewEmail();
         string id = new Site().RegisterVolunteer(email);

@@ -4,7 +4,7 @@ using Xunit;
 public class EventTests
 {
     [Fact]
-    public void J14_J15_NGO_sees_its_profile_and_creates_an_event_with_an_image()
+    public void NGO_sees_its_profile_and_creates_an_event_with_an_image()
     {
         var ngo = Site.ActiveNgo(Site.Admin(), Site.NewEmail());
         Assert.Contains("Create an event", ngo.Get("/Ngo/ngoprofile"));
@@ -17,7 +17,7 @@ public class EventTests
     }
 
     [Fact]
-    public void J16_suggestions_keep_activated_volunteers_of_the_type_within_10_km_not_yet_invited()
+    public void suggestions_keep_activated_volunteers_of_the_type_within_10_km_not_yet_invited()
     {
         var admin = Site.Admin();
         string ngoEmail = Site.NewEmail();
@@ -50,7 +50,7 @@ public class EventTests
     }
 
     [Fact]
-    public void J17_J18_NGO_lists_opens_edits_and_deletes_its_event()
+    public void NGO_lists_opens_edits_and_deletes_its_event()
     {
         var ngo = Site.ActiveNgo(Site.Admin(), Site.NewEmail());
         string eventId = ngo.CreateEvent();
@@ -65,7 +65,7 @@ public class EventTests
     }
 
     [Fact]
-    public void J6_J7_admin_approves_an_event_with_remarks_and_lists_all_events()
+    public void admin_approves_an_event_with_remarks_and_lists_all_events()
     {
         var admin = Site.Admin();
         string email = Site.NewEmail(), title = "Event " + Site.Unique();

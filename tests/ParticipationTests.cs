@@ -19,7 +19,7 @@ public class ParticipationTests
     }
 
     [Fact]
-    public void J11_J12_J17_J19_volunteer_joins_an_approved_event_once_and_the_NGO_sees_it()
+    public void volunteer_joins_an_approved_event_once_and_the_NGO_sees_it()
     {
         var admin = Site.Admin();
         var ngo = Site.ActiveNgo(admin, Site.NewEmail());
@@ -46,7 +46,7 @@ public class ParticipationTests
     }
 
     [Fact]
-    public void J13_invitations_are_opened_after_sign_in_accepted_or_rejected_with_a_notification()
+    public void invitations_are_opened_after_sign_in_accepted_or_rejected_with_a_notification()
     {
         var admin = Site.Admin();
         string ngoEmail = Site.NewEmail();

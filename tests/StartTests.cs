@@ -3,7 +3,7 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void J1_public_pages_render_in_the_layout()
+    public void public_pages_render_in_the_layout()
     {
         var site = new Site();
         Assert.Contains("Register volunteer", site.Get("/"));
@@ -13,7 +13,7 @@ public class StartTests
     }
 
     [Fact]
-    public void J20_api_answers_jordan()
+    public void api_answers_jordan()
     {
         Assert.Equal("\"jordan\"", new Site("http://localhost:44305").Get("/api/Default"));
     }
