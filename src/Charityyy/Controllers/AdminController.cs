@@ -42,19 +42,19 @@ namespace Charityyy.Controllers
             eventt.status = event_status;
             if (remarks != null)
             {
-                Event_Remarks event1;
+                Event_Remarks eventRemarks;
                 if (db.Event_Remarks.Where(e => e.event_id == eventID).Any())
                 {
-                    event1 = db.Event_Remarks.Where(e => e.event_id == eventID).Single();
-                    event1.remarks = remarks;
+                    eventRemarks = db.Event_Remarks.Where(e => e.event_id == eventID).Single();
+                    eventRemarks.remarks = remarks;
 
                 }
                 else {
 
-                    event1 = new Event_Remarks();
-                    event1.remarks = remarks;
-                    event1.event_id = eventID;
-                    db.Event_Remarks.Add(event1);
+                    eventRemarks = new Event_Remarks();
+                    eventRemarks.remarks = remarks;
+                    eventRemarks.event_id = eventID;
+                    db.Event_Remarks.Add(eventRemarks);
                 
                 }
 

@@ -32,19 +32,19 @@ namespace Charityyy.Controllers
         {
             if (db.volunteers.Any(e => e.email == email && e.password == password))
             {
-                volunteer do_user = db.volunteers.Where(e => e.email == email && e.password == password).First();
-                if (do_user.account_status.Equals("pending"))
+                volunteer volunteer_user = db.volunteers.Where(e => e.email == email && e.password == password).First();
+                if (volunteer_user.account_status.Equals("pending"))
                 {
                     ViewBag.msg = "Account not verified yet";
                     return View();
                 }
-                if (do_user.account_status.Equals("banned"))
+                if (volunteer_user.account_status.Equals("banned"))
                 {
                     ViewBag.msg = "Account banned";
                     return View();
                 }
-                Session["volunteer"] = do_user;
-                do_user.last_signin = DateTime.Now.ToString();
+                Session["volunteer"] = volunteer_user;
+                volunteer_user.last_signin = DateTime.Now.ToString();
                 db.SaveChanges();
                 return RedirectToAction("volunteerProfile", "Volunteer");
             }
@@ -266,7 +266,7 @@ namespace Charityyy.Controllers
         }
 
         [NonAction]
-        public void sendEmail(string email, string passwords)
+        public void sendEmail(string email, string password)
         {
             try
             {
@@ -284,7 +284,7 @@ namespace Charityyy.Controllers
                     System.Configuration.ConfigurationManager.AppSettings["username"].ToString());
                 msg.To.Add(email);
                 msg.IsBodyHtml = true;
-                msg.Body = "<form><label>" + "Your password is " + passwords + "</label>" + "</form>";
+                msg.Body = "<form><label>" + "Your password is " + password + "</label>" + "</form>";
                 client.Send(msg);
             }
             catch (Exception)

@@ -50,34 +50,34 @@ namespace Charityyy.Controllers
         [HttpPost]
         public ActionResult CreateNewEvent(string location_lat, string location_long, string event_desc, string event_title, string event_address, DateTime event_date, DateTime event_time, int event_duration, string event_type, HttpPostedFileBase event_image, int people_required)
         {
-            Event_Creation met = new Event_Creation();
-            met.location_lat = Convert.ToDouble(location_lat);
-            met.location_long = Convert.ToDouble(location_long);
-            met.description = event_desc;
-            met.title = event_title;
-            met.address = event_address;
-            met.start_time = event_time.ToString("HH:mm");
-            met.start_date = event_date.Date;
-            met.duration = event_duration;
-            met.event_type = event_type;
-            met.ngo_email = (Session["ngo"] as NonProfitOrganization).email;
-            met.status = "unpublished";
-            met.event_image = event_image.FileName;
-            met.people_required = people_required;
-            met.people_remaining = people_required;
-            met.event_status = "started";
-            met.people_joined = 0;
+            Event_Creation newEvent = new Event_Creation();
+            newEvent.location_lat = Convert.ToDouble(location_lat);
+            newEvent.location_long = Convert.ToDouble(location_long);
+            newEvent.description = event_desc;
+            newEvent.title = event_title;
+            newEvent.address = event_address;
+            newEvent.start_time = event_time.ToString("HH:mm");
+            newEvent.start_date = event_date.Date;
+            newEvent.duration = event_duration;
+            newEvent.event_type = event_type;
+            newEvent.ngo_email = (Session["ngo"] as NonProfitOrganization).email;
+            newEvent.status = "unpublished";
+            newEvent.event_image = event_image.FileName;
+            newEvent.people_required = people_required;
+            newEvent.people_remaining = people_required;
+            newEvent.event_status = "started";
+            newEvent.people_joined = 0;
 
 
             saveToServer(event_image, event_title);
 
-            db.Event_Creation.Add(met);
+            db.Event_Creation.Add(newEvent);
            
             try
             {
                 db.SaveChanges();
                 TempData["msg"] = "Event Created";
-                return RedirectToAction("seeVoluteerSuggestions", new { eventLat = met.location_lat, eventLong = met.location_long, eventType = met.event_type, eventID = met.event_id});
+                return RedirectToAction("seeVoluteerSuggestions", new { eventLat = newEvent.location_lat, eventLong = newEvent.location_long, eventType = newEvent.event_type, eventID = newEvent.event_id});
             }
 
             catch (System.Data.Entity.Validation.DbEntityValidationException e)
@@ -244,20 +244,20 @@ namespace Charityyy.Controllers
 
                 Event_Creation e = db.Event_Creation.Where(ev => ev.event_id == eventID).Single();
 
-                Event_Invites al = new Event_Invites();
-                al.volunteer_id = volunteerID;
-                al.event_id = eventID;
-                al.invite_Status = "Sent";
+                Event_Invites invite = new Event_Invites();
+                invite.volunteer_id = volunteerID;
+                invite.event_id = eventID;
+                invite.invite_Status = "Sent";
 
-                db.Event_Invites.Add(al);
+                db.Event_Invites.Add(invite);
                 db.SaveChanges();
 
                 return RedirectToAction("seeVoluteerSuggestions", new { eventLat = e.location_lat, eventLong = e.location_long, eventType = e.event_type, eventID = e.event_id });
             }
 
-            Event_Creation ex = db.Event_Creation.Where(ev => ev.event_id == eventID).Single();
+            Event_Creation invitedEvent = db.Event_Creation.Where(ev => ev.event_id == eventID).Single();
             TempData["msg"] = "Invitation Already Sent";
-            return RedirectToAction("seeVoluteerSuggestions", new { eventLat = ex.location_lat, eventLong = ex.location_long, eventType = ex.event_type, eventID = ex.event_id });
+            return RedirectToAction("seeVoluteerSuggestions", new { eventLat = invitedEvent.location_lat, eventLong = invitedEvent.location_long, eventType = invitedEvent.event_type, eventID = invitedEvent.event_id });
         }
 
         public ActionResult rateVolunteer(int volunteerID, int eventID) {
