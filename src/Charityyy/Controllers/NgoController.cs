@@ -38,7 +38,7 @@ namespace Charityyy.Controllers
         }
         public ActionResult page_running_projects_details(int eventID)
         {
-            Event_Creation e = db.Event_Creation.Where(ev => ev.event_id == eventID).Single<Event_Creation>();
+            Event_Creation e = db.Event_Creation.Where(ev => ev.event_id == eventID).Single();
             return View(e);
         }
 
@@ -200,7 +200,7 @@ namespace Charityyy.Controllers
                     var path = Path.Combine(System.Web.HttpContext.Current.Server.MapPath("~/EventImages/" + eventName), Path.GetFileName(file.FileName));
                     file.SaveAs(path);
                 }
-            }catch(Exception E)
+            }catch(Exception)
             {
 
             }
@@ -215,7 +215,7 @@ namespace Charityyy.Controllers
              string visitUrl = string.Format("{3}/Volunteer/viewInvite?eventID={0}&volunteerID={1}&ngoEmail={2}", eventID, volunteerID, ngoemailFormatted, Request.Url.GetLeftPart(UriPartial.Authority));
 
 
-                NonProfitOrganization ngo = (Session["ngo"] as NonProfitOrganization);
+                NonProfitOrganization ngo = Session["ngo"] as NonProfitOrganization;
                 string Email_Host = ConfigurationManager.AppSettings["smtp"].ToString();
                 int Port_number = Convert.ToInt32(ConfigurationManager.AppSettings["portnumber"]);
                 string our_email = ConfigurationManager.AppSettings["username"].ToString();
@@ -230,7 +230,7 @@ namespace Charityyy.Controllers
                 smtp.EnableSsl = Convert.ToBoolean(ConfigurationManager.AppSettings["IsSSL"]);
 
                 message.From = new MailAddress(our_email);
-                message.To.Add((volunteerEmail));
+                message.To.Add(volunteerEmail);
 
                 /* IF ITS A HTML BODY */
                 message.IsBodyHtml = true;

@@ -35,7 +35,6 @@ namespace Charityyy.Controllers
 
         public ActionResult seeAllEvents()
         {
-            volunteer v = Session["volunteer"] as volunteer;
             var events = db.Event_Creation.Where(e => e.event_status == "started" && e.status == "approve" && e.people_remaining > 0 ).ToList();
             return View(events);
         }
